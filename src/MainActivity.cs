@@ -8,18 +8,15 @@ using WebView = Android.Webkit.WebView;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Widget;
 using Android.Views;
-using Android.Util;
-using Android.Provider;
 using Plugin.FilePicker;
 using System.IO.Compression;
 
 
 namespace Glukalka3
 {
-    class HelloWebViewClient : Android.Webkit.WebViewClient
+    partial class HelloWebViewClient : Android.Webkit.WebViewClient
     {
        public override bool ShouldOverrideUrlLoading(WebView view, Android.Webkit.IWebResourceRequest request)
         {

@@ -4,7 +4,7 @@ using System.Net;
 
 namespace Glukalka3
 {
-	public class HelloWebViewClient : WebViewClient
+	public partial class HelloWebViewClient : WebViewClient
 	{
 		public override bool ShouldOverrideUrlLoading(Android.Webkit.WebView view, string url)
 		{
