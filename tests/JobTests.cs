@@ -117,7 +117,7 @@ public class JobTests
 	[Fact]
 	public void Reset_AsksAndResetsOnOk()
 	{
-		using Phone phone = new Phone(null, Directory.CreateTempSubdirectory("phone").FullName);
+		using Phone phone = new Phone();
 		phone.Write("game.sna", Phone.Snapshot(2, 0x08));
 		phone.Do("tap EF", "tap game.sna");
 		Assert.Contains("dialog: Reset ? [OK] [Cancel]", phone.Do("tap RST"));
@@ -210,11 +210,8 @@ public class JobTests
 	[Fact]
 	public void Sound_TheKeyClickReachesTheAudioTrackAsStereoPcm()
 	{
-		AudioTrack before = AudioTrack.Last;
 		using Phone phone = new Phone();
-		for (int i = 0; i < 100 && AudioTrack.Last == before; i++)
-			Thread.Sleep(10);
-		AudioTrack track = AudioTrack.Last;
+		AudioTrack track = phone.Track;
 		phone.Do("tap P");
 		byte[] click = { 0x00, 0xE0, 0x00, 0xE0 };
 		bool heard = false;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using Android.Graphics;
+using Android.Media;
 using Glukalka3;
 using Xunit;
 
@@ -13,6 +14,7 @@ sealed class Phone : IDisposable
 	public const int White = unchecked((int)0xFFCDCDCD), Red = unchecked((int)0xFFCD0000), Blue = unchecked((int)0xFF0000CD);
 
 	readonly StringWriter output = new StringWriter();
+	readonly AudioTrack earlierTrack = AudioTrack.Last;
 
 	// The tests' own waits block pool threads, which MyView's timer needs on time.
 	static Phone()
@@ -73,6 +75,17 @@ sealed class Phone : IDisposable
 			Bitmap picture = Host.Emulator.Picture;
 			Thread.Sleep(150);
 			return Host.Emulator.Picture != picture;
+		}
+	}
+
+	// The AudioTrack that this start's emulator view writes to.
+	public AudioTrack Track
+	{
+		get
+		{
+			for (int i = 0; i < 100 && AudioTrack.Last == earlierTrack; i++)
+				Thread.Sleep(10);
+			return AudioTrack.Last;
 		}
 	}
 
