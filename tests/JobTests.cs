@@ -34,8 +34,8 @@ public class JobTests
 		using Phone phone = new Phone(file);
 		Assert.Contains("open " + file + "\n", phone.Log);
 		Bitmap picture = phone.Picture;
-		Assert.Equal(Phone.Red, picture.GetPixel(0, 0));
-		Assert.Equal(Phone.Blue, picture.GetPixel(160, 120));
+		Assert.Equal(Phone.Red, picture.GetPixel(300, 120));
+		Assert.Equal(Phone.Blue, picture.GetPixel(40, 120));
 		Assert.Contains("dialog: Save as... \"game\"", phone.Do("tap SAVE"));
 	}
 
