@@ -1,7 +1,7 @@
 // Host example: does Android's part for the app. It launches MainActivity as Android does
 // (OnCreate, then OnResume), with FILES as its private folder and, where FILE is given, an
-// intent whose data is FILE's file:// URI, then turns each command typed on standard input into
-// what a user does on the phone.
+// intent whose data is FILE's file:// URI, or FILE itself where it is a content:// URI, then
+// turns each command typed on standard input into what a user does on the phone.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +29,7 @@ public sealed class Host : IDisposable
 		this.output = output;
 		files = System.IO.Path.GetFullPath(files);
 		Directory.CreateDirectory(files);
-		Intent intent = file == null ? new Intent() : new Intent(Intent.ActionView, Android.Net.Uri.Parse(new Uri(System.IO.Path.GetFullPath(file)).AbsoluteUri));
+		Intent intent = file == null ? new Intent() : new Intent(Intent.ActionView, Android.Net.Uri.Parse(file.StartsWith("content:") ? file : new Uri(System.IO.Path.GetFullPath(file)).AbsoluteUri));
 		Toast.Shown += ShowToast;
 		AlertDialog.Shown += ShowDialog;
 		App = Activity.Launch<MainActivity>(files, intent);

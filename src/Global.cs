@@ -292,6 +292,7 @@ namespace Glukalka3
 			for(;;)
 			{
 				if (ptr[i] == 0) break;
+				if (i == v.Length) System.Array.Resize(ref v, v.Length * 2);
 				v[i] = ptr[i];
 				i++;
 			}
@@ -347,6 +348,7 @@ namespace Glukalka3
 			for (; ; )
 			{
 				if (ptr[i] == 0) break;
+				if (i == v.Length) System.Array.Resize(ref v, v.Length * 2);
 				v[i] = ptr[i];
 				i++;
 			}

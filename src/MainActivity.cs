@@ -49,6 +49,9 @@ namespace Glukalka3
         // open.
         private String filename;
 
+        // The emulator view, released when the activity is destroyed.
+        private MyView v;
+
         // Empty handler for dialogs whose only button closes them with no side effect.
         private void OkAction(object sender, DialogClickEventArgs e)
         {}
@@ -183,11 +186,9 @@ namespace Glukalka3
 
                     if (zip_file(fileInfo.Extension) == true)
                     {
-                        // Entries are extracted into the work folder itself. ExtractToDirectory
-                        // throws if an entry's target file already exists, and nothing here
-                        // catches that, so unzipping an archive a second time over its own output
-                        // fails.
-                        System.IO.Compression.ZipFile.ExtractToDirectory(global.s + "/" + A_string, global.s);
+                        // Entries are extracted into the work folder itself, over files of the
+                        // same name, so an archive can be unzipped again over its own output.
+                        System.IO.Compression.ZipFile.ExtractToDirectory(global.s + "/" + A_string, global.s, true);
 
                         Toast.MakeText(this, A_string + "unzipped.", ToastLength.Short).Show();
                         // Re-listing after the unzip shows the newly extracted files. It calls
@@ -255,6 +256,13 @@ namespace Glukalka3
             // paused.
             if (global.pause == 0) { bpause.SetImageResource(Resource.Drawable.RR); }
             else { bpause.SetImageResource(Resource.Drawable.RR1); }
+        }
+
+        // The emulator view's sound thread ends with the activity.
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            v.Release();
         }
 
         // При возобновлении приложения
@@ -926,7 +934,7 @@ namespace Glukalka3
 
             AbsoluteLayout layout1 = new AbsoluteLayout(this);
             
-            MyView v = new MyView(this);      //My View
+            v = new MyView(this);      //My View
             // The emulator view is 4:3 at full width, e.g. width 1080 gives 1080x810.
             layout1.AddView(v, width, width*3/4);
             mLinearLayout1.AddView(layout1);
@@ -2309,10 +2317,10 @@ namespace Glukalka3
 
             SetContentView(mLinearLayout1);
 
-            // Both requests use request code 0. The result is not checked here, and the rest of
-            // OnCreate runs without waiting for the user's answer.
-            RequestPermissions(new String[] { Android.Manifest.Permission.ReadExternalStorage }, 0);
-            RequestPermissions(new String[] { Android.Manifest.Permission.WriteExternalStorage }, 0);
+            // Both permissions go in one request, as a second request is refused while the first
+            // is pending. The result is not checked here, and the rest of OnCreate runs without
+            // waiting for the user's answer.
+            RequestPermissions(new String[] { Android.Manifest.Permission.ReadExternalStorage, Android.Manifest.Permission.WriteExternalStorage }, 0);
 
             // Set when the app was opened from a file through one of the IntentFilter types. That
             // file is loaded directly with FOPENFP, which is given the full path, unlike FOPEN in
@@ -2325,6 +2333,14 @@ namespace Glukalka3
                 // default save name.
                 global.current_file = fileInfo.Name.Split(".")[0];
 
+                // A content address is no file path: its bytes are copied under the same name
+                // into the cache folder, and the copy is opened.
+                if (this.Intent.Data.Scheme == "content")
+                {
+                    Filepath = CacheDir + "/" + fileInfo.Name;
+                    using (Stream input = ContentResolver.OpenInputStream(this.Intent.Data), output = File.Create(Filepath))
+                        input.CopyTo(output);
+                }
                 global.b = Encoding.UTF8.GetBytes(Filepath);
                 global.FOPENFP();
             }

@@ -23,6 +23,7 @@ namespace Glukalka3
 		Canvas canva;
 		Paint paint;
 		System.Collections.Concurrent.ConcurrentQueue<int> q;
+		volatile bool released;
 
 		public MyView(Context context) : base(context)
 		{
@@ -35,6 +36,7 @@ namespace Glukalka3
 			r1 = new Rect(0, 0, 320, 240);
 			r2 = new Rect();
 
+			aTimer?.Dispose();
 			aTimer = new System.Timers.Timer(20);
 			aTimer.Elapsed += OnTimedEvent;
 			aTimer.AutoReset = true;
@@ -53,7 +55,7 @@ namespace Glukalka3
 
 				at.Play();
 
-				for (;;)
+				while (!released)
 				{
 					if (q.Count >= 882)
 					{
@@ -66,12 +68,14 @@ namespace Glukalka3
 							b[i * 4 + 2] = (byte)((x & 0xff0000) >> 16);
 							b[i * 4 + 3] = (byte)((x & 0xff000000) >> 24);
 						}
+						if (global.sound && global.pause == 0)
+							at.Write(b, 0, 882 * 4);
 					}
-					if (global.sound && global.pause == 0)
-						at.Write(b, 0, 882 * 4);
 
 					System.Threading.Thread.Sleep(10);
 				}
+				at.Stop();
+				at.Release();
 			}
 
 			));
@@ -154,14 +158,20 @@ namespace Glukalka3
 			{
 				if (paused > 0)
 				{
-					Invalidate();
+					PostInvalidate();
 				}
 				paused = 0;
 				return;
 			}
 			paused++;
 			count++;
-			Invalidate();
+			PostInvalidate();
+		}
+
+		// Ends the sound thread, which then stops and releases its AudioTrack.
+		public void Release()
+		{
+			released = true;
 		}
 		long ms()
 		{

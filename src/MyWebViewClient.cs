@@ -10,7 +10,7 @@ namespace Glukalka3
 		{
 			view.LoadUrl(url);
 
-			return false;
+			return true;
 		}
 	}
 
@@ -23,7 +23,7 @@ namespace Glukalka3
 			rv = "";
 			for(int i=0; i<arg.Length; i++)
 			{
-				if(arg[i]=='%' && arg[i+1]=='2' && arg[i+2]=='0')
+				if(arg[i]=='%' && i+2<arg.Length && arg[i+1]=='2' && arg[i+2]=='0')
 				{
 					rv = rv + " ";
 					i += 2;
@@ -52,11 +52,14 @@ namespace Glukalka3
 				// Finally, we request a file download using webClient.DownloadFileAsync(), which receives:
 				//  First param: the url of the file we wish to download
 				//  Second param: the path where we will download the file to
-				wc.DownloadFileAsync(new System.Uri(url), bld);
+				//  Third param: the path again, so that a failed download's partial file can be deleted
+				wc.DownloadFileAsync(new System.Uri(url), bld, bld);
 			}
 		}
 		void Wc_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
 		{
+			if (e.Error != null || e.Cancelled)
+				System.IO.File.Delete((string)e.UserState);
 		}
 	}
 }

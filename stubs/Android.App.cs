@@ -1,6 +1,7 @@
 // Stand-in for Xamarin's Android.App (Mono.Android): Activity, its attribute and AlertDialog,
 // with the members the app calls, and the entry points through which the host does
-// Android's part: it launches, pauses and resumes the activity and presses dialog buttons.
+// Android's part: it launches, pauses, resumes and destroys the activity and presses dialog
+// buttons.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -50,6 +51,10 @@ namespace Android.App
 		{
 		}
 
+		protected virtual void OnDestroy()
+		{
+		}
+
 		// Android starts the app: the activity is made with its files folder and the intent
 		// that opened it, created and resumed. A new window starts with no dialog.
 		public static T Launch<T>(string filesDir, Intent intent) where T : Activity, new()
@@ -73,6 +78,16 @@ namespace Android.App
 			lock (UiThread.Lock)
 			{
 				OnPause();
+			}
+		}
+
+		// The activity ends, paused first as on a phone.
+		public void PerformDestroy()
+		{
+			lock (UiThread.Lock)
+			{
+				OnPause();
+				OnDestroy();
 			}
 		}
 

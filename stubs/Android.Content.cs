@@ -1,5 +1,5 @@
-// Stand-in for Xamarin's Android.Content (Mono.Android): Context, Intent, the clipboard and the
-// dialog click arguments, with the members the app calls.
+// Stand-in for Xamarin's Android.Content (Mono.Android): Context, Intent, the content resolver,
+// the clipboard and the dialog click arguments, with the members the app calls.
 using System;
 
 namespace Android.Content
@@ -12,6 +12,14 @@ namespace Android.Content
 
 		// The app's private folder; the host gives it when it launches the activity.
 		public Java.IO.File FilesDir { get; protected set; }
+
+		// The app's cache folder, "cache" beside its files folder as on a phone.
+		public Java.IO.File CacheDir
+		{
+			get { return new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(FilesDir.ToString()), "cache")).FullName); }
+		}
+
+		public ContentResolver ContentResolver { get; } = new ContentResolver();
 
 		public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
 
@@ -59,6 +67,17 @@ namespace Android.Content
 		public string DataHost { get; set; }
 		public string DataMimeType { get; set; }
 		public string DataPathPattern { get; set; }
+	}
+
+	// Other apps' content providers. The one stand-in provider serves documents whose id, the
+	// URI's last segment, is the file's absolute path on this machine:
+	// content://AUTHORITY/document/%2Fdir%2Fgame.sna.
+	public class ContentResolver : Java.Lang.Object
+	{
+		public System.IO.Stream OpenInputStream(Android.Net.Uri uri)
+		{
+			return System.IO.File.OpenRead(System.Uri.UnescapeDataString(new System.Uri(uri.ToString()).Segments[^1]));
+		}
 	}
 
 	public class ClipboardManager : Java.Lang.Object

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin's Android.Media (Mono.Android): AudioTrack. It plays nothing; it keeps
-// what is written to it.
+// what is written to it, and whether it was released.
 namespace Android.Media
 {
 	public enum Stream
@@ -48,8 +48,20 @@ namespace Android.Media
 			get { lock (sync) return lastBuffer; }
 		}
 
+		// True once the track is released.
+		public bool Released { get; private set; }
+
 		public void Play()
 		{
+		}
+
+		public void Stop()
+		{
+		}
+
+		public void Release()
+		{
+			Released = true;
 		}
 
 		public int Write(byte[] audioData, int offsetInBytes, int sizeInBytes)

@@ -21,6 +21,11 @@ namespace Android.Net
 			get { return System.Uri.UnescapeDataString(new System.Uri(text).AbsolutePath); }
 		}
 
+		public string Scheme
+		{
+			get { return new System.Uri(text).Scheme; }
+		}
+
 		public override string ToString()
 		{
 			return text;

@@ -81,6 +81,12 @@ namespace Android.Views
 			}
 		}
 
+		// A draw asked for from any thread: it runs on the UI thread.
+		public void PostInvalidate()
+		{
+			Invalidate();
+		}
+
 		// A finger goes down or up on the view; true where a Touch handler handled it.
 		public bool DispatchTouch(MotionEventActions action)
 		{

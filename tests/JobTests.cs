@@ -31,6 +31,8 @@ public class JobTests
 	{
 		string file = Path.Combine(Directory.CreateTempSubdirectory("manager").FullName, "game.sna");
 		File.WriteAllBytes(file, Phone.Snapshot(2, 0x08));
+		using (Phone shared = new Phone("content://documents/document/" + Uri.EscapeDataString(file)))
+			Assert.Equal(Phone.Red, shared.Picture.GetPixel(300, 120));
 		using Phone phone = new Phone(file);
 		Assert.Contains("open " + file + "\n", phone.Log);
 		Bitmap picture = phone.Picture;
@@ -219,5 +221,9 @@ public class JobTests
 			heard = track.LastBuffer != null && track.LastBuffer[..4].SequenceEqual(click);
 		Assert.True(heard);
 		Assert.Equal(882 * 4, track.LastBuffer.Length);
+		phone.Host.App.PerformDestroy();
+		for (int i = 0; i < 100 && !track.Released; i++)
+			Thread.Sleep(10);
+		Assert.True(track.Released);
 	}
 }

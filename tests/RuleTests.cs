@@ -35,6 +35,7 @@ public class RuleTests
 		Assert.Contains("toast: pack.zipunzipped.", phone.Do("tap EF", "tap pack.zip"));
 		Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(phone.Files, "inner.z80")));
 		Assert.Contains("inner.z80", Items(phone.Do("show")));
+		Assert.Contains("toast: pack.zipunzipped.", phone.Do("tap pack.zip"));
 	}
 
 	[Fact]
